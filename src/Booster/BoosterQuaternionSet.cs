@@ -160,7 +160,7 @@ namespace Booster
 		/// </summary>
 		public int GetHandedChannel(int channel)
 		{
-			if (Coordinates.CoordinateHanded == CoordinateHandedEnum.LeftHanded)
+			if (Coordinates.CoordinateHanded == CoordinateHandedEnum.NormalHanded)
 			{
 				return channel;
 			}
