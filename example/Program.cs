@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Globalization;
 using System.Threading;
 using UnityEngine;
@@ -28,6 +29,7 @@ public static class Program
             }
         }) { IsBackground = true }.Start();
 
+        var clock = Stopwatch.StartNew();
         for (long frame = 1; ; ++frame)
         {
             string line;
@@ -44,7 +46,8 @@ public static class Program
             {
                 PrintView(frame);
             }
-            Thread.Sleep(1000 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30));
+            var frameRate = Application.targetFrameRate > 0 ? Application.targetFrameRate : 30;
+            Thread.Sleep((int)Math.Max(0, frame * 1000 / frameRate - clock.ElapsedMilliseconds));
         }
     }
 

@@ -215,6 +215,7 @@ namespace Booster
 
             if (ConnectText != null)
             {
+                ConnectText.text = text;
             }
         }
 

@@ -16,6 +16,7 @@ namespace Booster
 
 		public void Initialize()
 		{
+			LoadQuaternions();
 		}
 
 		public bool Update(bool isPlaying)
