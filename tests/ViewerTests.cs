@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Net;
@@ -91,6 +92,132 @@ public class ViewerTests : IDisposable
         }
     }
 
+    [Fact]
+    public void FramesAreJoinedAcrossWritesAndTextBetweenThemIsSkipped()
+    {
+        Server.Start();
+        var connection = new BoosterConnection();
+        Assert.True(connection.OpenConnection());
+        PoseServer = Server.AcceptSocket();
+        Assert.Empty(Write(connection, "x<$Begin>quat 1,"));
+        var messages = Write(connection, "2<$End>\n<$End><$Begin>ClearJoints<$End><$Begin><$End>\n<$Begin>SetJointLevel relbow 2<$End>\n");
+        Assert.Equal(new[] { "quat 1,2", "ClearJoints", "SetJointLevel relbow 2" }, messages);
+    }
+
+    [Fact]
+    public void QuatHoldsThePoseUntilAShortFrame()
+    {
+        Connect();
+        Send("quat 0,0,0.7071068,0.7071068:" + string.Join(":", Enumerable.Repeat("0,0,0,1", 5)));
+        Assert.Equal(270f, Angles("Pelvis").y, 0.1f);
+        Assert.Equal(270f, Angles("LeftThigh").y, 0.1f);
+        var held = Label("FrameText");
+        Send("quat");
+        Assert.Equal(held, Frames(2).Label("FrameText"));
+        Assert.Equal(270f, Angles("Pelvis").y, 0.1f);
+        Send("quat 0,0,0,1");
+        Assert.NotEqual(held, Frames(1).Label("FrameText"));
+    }
+
+    [Fact]
+    public void SetJointLevelTintsTheNamedBone()
+    {
+        Connect();
+        Send("SetJointLevel LSHOULDER 1");
+        Send("SetJointLevel lelbow 2");
+        Send("SetJointLevel RShoulder 3");
+        Send("SetJointLevel pelvis 1");
+        Send("SetJointLevel relbow 3");
+        Send("SetJointLevel relbow 0");
+        Send("SetJointLevel rshoulder high");
+        Send("SetJointLevel lelbow");
+        Send("SetJointLevel knee 2");
+        var expected = new[] { "Default", "YellowMaterial", "YellowMaterial", "OrangeMaterial", "RedMaterial", "Default", "Default", "Default" };
+        Assert.Equal(expected, Scene.Bones.Select(MaterialName));
+    }
+
+    [Fact]
+    public void ClearJointsRestoresEveryBone()
+    {
+        Connect();
+        Send("SetJointLevel lshoulder 3");
+        Send("SetJointLevel pelvis 2");
+        Assert.Equal("RedMaterial", MaterialName("LeftShoulder"));
+        Send("ClearJoints");
+        Assert.All(Scene.Bones, bone => Assert.Equal("Default", MaterialName(bone)));
+    }
+
+    [Fact]
+    public void SendMessageReachesTheServerAndCloseConnectionSaysSo()
+    {
+        Server.Start();
+        var connection = new BoosterConnection();
+        Assert.True(connection.OpenConnection());
+        PoseServer = Server.AcceptSocket();
+        connection.SendMessage("hello");
+        var received = new byte[64];
+        Assert.Equal("<$Begin>hello<$End>", Encoding.ASCII.GetString(received, 0, PoseServer.Receive(received)));
+        connection.CloseConnection();
+        Assert.Equal("Connection Closed", Label("ConnectText"));
+    }
+
+    [Fact]
+    public void OpenTestConnectionFeedsItsOwnListener()
+    {
+        var connection = new SelfFedConnection();
+        Assert.True(connection.OpenTestConnection());
+        connection.SendMessage("ping");
+        var clock = Stopwatch.StartNew();
+        while (connection.Received.Count == 0 && clock.Elapsed.TotalSeconds < 2)
+        {
+            Thread.Sleep(20);
+            connection.Process();
+        }
+        connection.CloseConnection();
+        Assert.Equal(new[] { "ping" }, connection.Received);
+    }
+
+    /// <summary>
+    /// Starts the server before the first frame, so that rootLogic connects in Start.
+    /// </summary>
+    protected void Connect()
+    {
+        Server.Start();
+        Frames(1);
+        PoseServer = Server.AcceptSocket();
+    }
+
+    /// <summary>
+    /// Sends one framed message, runs frames until rootLogic has read it, then one more so that the
+    /// bones show it.
+    /// </summary>
+    protected void Send(string message)
+    {
+        PoseServer.Send(Encoding.ASCII.GetBytes("<$Begin>" + message + "<$End>\n"));
+        MessagesSent++;
+        var clock = Stopwatch.StartNew();
+        while (Label("ConnectText") != "Reading Message " + MessagesSent && clock.Elapsed.TotalSeconds < 2)
+        {
+            Thread.Sleep(5);
+            Frames(1);
+        }
+        Assert.Equal("Reading Message " + MessagesSent, Frames(1).Label("ConnectText"));
+    }
+
+    protected List<string> Write(BoosterConnection connection, string text)
+    {
+        PoseServer.Send(Encoding.ASCII.GetBytes(text));
+        Thread.Sleep(100);
+        connection.Process();
+        var messages = new List<string>();
+        string message;
+        while (connection.ReadMessage(out message))
+        {
+            messages.Add(message);
+        }
+        return messages;
+    }
+
     protected ViewerTests Frames(int count)
     {
         for (int frame = 0; frame < count; ++frame)
@@ -105,8 +232,24 @@ public class ViewerTests : IDisposable
         return GameObject.Find("Canvas/" + name).GetComponent<Text>().text;
     }
 
+    protected string MaterialName(string bone)
+    {
+        return GameObject.Find(bone).GetComponent<Renderer>().material?.name;
+    }
+
     protected Vector3 Angles(string name)
     {
         return GameObject.Find(name).transform.eulerAngles;
+    }
+}
+
+/// <summary>
+/// Shows what the connection's own listener has received.
+/// </summary>
+public class SelfFedConnection : BoosterConnection
+{
+    public List<string> Received
+    {
+        get { return ServerMessages; }
     }
 }

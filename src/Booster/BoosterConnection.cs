@@ -250,12 +250,9 @@ namespace Booster
                 {
                     if (endIndex > beginIndex)
                     {
-                        // The buffer is cut at the begin marker, but startIndex and endIndex still
-                        // refer to the uncut string, so the extraction is only exact when
-                        // beginIndex is 0.
-                        message = message.Substring(beginIndex);
                         int startIndex = beginIndex + BeginString.Length;
                         string wellFormedMessage = message.Substring(startIndex, endIndex - startIndex);
+                        message = message.Substring(beginIndex);
 
                         if (wellFormedMessage.Length > 0)
                         {
@@ -269,7 +266,7 @@ namespace Booster
                     }
                     else
                     {
-                        message = message.Substring(endIndex + BeginString.Length);
+                        message = message.Substring(endIndex + EndString.Length);
                     }
                 }
                 else
