@@ -95,10 +95,7 @@ public class ViewerTests : IDisposable
     [Fact]
     public void FramesAreJoinedAcrossWritesAndTextBetweenThemIsSkipped()
     {
-        Server.Start();
-        var connection = new BoosterConnection();
-        Assert.True(connection.OpenConnection());
-        PoseServer = Server.AcceptSocket();
+        var connection = Connect(new BoosterConnection());
         Assert.Empty(Write(connection, "x<$Begin>quat 1,"));
         var messages = Write(connection, "2<$End>\n<$End><$Begin>ClearJoints<$End><$Begin><$End>\n<$Begin>SetJointLevel relbow 2<$End>\n");
         Assert.Equal(new[] { "quat 1,2", "ClearJoints", "SetJointLevel relbow 2" }, messages);
@@ -150,10 +147,7 @@ public class ViewerTests : IDisposable
     [Fact]
     public void SendMessageReachesTheServerAndCloseConnectionSaysSo()
     {
-        Server.Start();
-        var connection = new BoosterConnection();
-        Assert.True(connection.OpenConnection());
-        PoseServer = Server.AcceptSocket();
+        var connection = Connect(new BoosterConnection());
         connection.SendMessage("hello");
         var received = new byte[64];
         Assert.Equal("<$Begin>hello<$End>", Encoding.ASCII.GetString(received, 0, PoseServer.Receive(received)));
@@ -191,6 +185,14 @@ public class ViewerTests : IDisposable
     /// Sends one framed message, runs frames until rootLogic has read it, then one more so that the
     /// bones show it.
     /// </summary>
+    protected BoosterConnection Connect(BoosterConnection connection)
+    {
+        Server.Start();
+        Assert.True(connection.OpenConnection());
+        PoseServer = Server.AcceptSocket();
+        return connection;
+    }
+
     protected void Send(string message)
     {
         PoseServer.Send(Encoding.ASCII.GetBytes("<$Begin>" + message + "<$End>\n"));
