@@ -99,6 +99,7 @@ public class LibraryTests
         var origin = new Vector3(1f, 1f, 1f);
         Assert.Equal(45.0, Coordinates.VectorsToPitch(origin, new Vector3(1f, 2f, 2f)), 3);
         Assert.Equal(-30.0, Coordinates.VectorsToYaw(origin, new Vector3(0f, 1f, 1f + (float)System.Math.Sqrt(3.0))), 3);
+        Assert.Equal(-135.0, Coordinates.VectorsToYaw(origin, new Vector3(0f, 1f, 0f)), 3);
         Assert.Equal(0.0, Coordinates.VectorsToPitch(origin, origin));
         Assert.Equal(0.0, Coordinates.VectorsToYaw(origin, origin));
     }

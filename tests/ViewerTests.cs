@@ -66,6 +66,20 @@ public class ViewerTests : IDisposable
             Frames(1);
         }
         Assert.Equal("Connected Successfully", Label("ConnectText"));
+
+        // The server drops the connection, then the viewer connects again.
+        Server.AcceptSocket().Close();
+        Thread.Sleep(100);
+        Assert.Equal("Lost Connection", Frames(1).Label("ConnectText"));
+        clock.Restart();
+        while (Label("ConnectText") != "Connected Successfully" && clock.Elapsed.TotalSeconds < 6)
+        {
+            Thread.Sleep(20);
+            Frames(1);
+        }
+        Assert.Equal("Connected Successfully", Label("ConnectText"));
+        PoseServer = Server.AcceptSocket();
+        Send("ClearJoints");
     }
 
     [Fact]

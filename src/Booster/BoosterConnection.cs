@@ -48,7 +48,8 @@ namespace Booster
         {
             get
             {
-                return TcpClient.Connected;
+                // A server that has closed its end leaves the socket readable with nothing to read.
+                return TcpClient.Connected && !(TcpClient.Client.Poll(0, SelectMode.SelectRead) && TcpClient.Available == 0);
             }
         }
 
@@ -107,6 +108,10 @@ namespace Booster
                 // Stamped before Connect so that a failed attempt also starts the next four-second
                 // wait.
                 ConnectTime = DateTime.Now;
+                // A client that has failed or lost a connection cannot connect again, so each attempt
+                // takes a new one.
+                TcpClient.Close();
+                TcpClient = new TcpClient();
                 TcpClient.Connect(LocalAddress, LocalPort);
 
                 if (TcpClient.Connected)
@@ -128,6 +133,11 @@ namespace Booster
             if (TcpClient.Connected)
             {
                 TcpClient.Close();
+            }
+            if (TcpServer != null)
+            {
+                TcpServer.Close();
+                TcpServer = null;
             }
             if (TcpListener != null)
             {

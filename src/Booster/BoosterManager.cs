@@ -51,7 +51,7 @@ namespace Booster
 
 		public void ClearJointColorLevels()
 		{
-			foreach (string key in JointColorLevel.Keys)
+			foreach (string key in new List<string>(JointColorLevel.Keys))
 			{
 				JointColorLevel[key] = 0;
 			}

@@ -34,7 +34,7 @@ namespace Booster
 				return 0;
 			}
 
-			// Yaw is taken from the length of the vector projected onto the horizontal plane.
+			// Yaw is the angle of the vector projected onto the horizontal plane, from +Z toward +X.
 			// Straight up or down gives cos(pitch)=0, and 0 is returned there.
 			double pitch = Math.Asin(v.y / v.magnitude);
 
@@ -43,7 +43,7 @@ namespace Booster
 				return 0;
 			}
 
-			return Math.Asin(v.x / (Math.Cos(pitch) * v.magnitude)) * 180.0 / Math.PI;
+			return Math.Atan2(v.x, v.z) * 180.0 / Math.PI;
 		}
 	}
 }
