@@ -110,33 +110,33 @@ public class rootLogic : MonoBehaviour
             var seperator = new char[] { ' ' };
             // Messages are space-separated tokens with the command first. Runs of spaces therefore
             // produce no empty tokens.
-            var test = receivedString.Split(seperator, System.StringSplitOptions.RemoveEmptyEntries);
-            if (test.Length > 0)
+            var tokens = receivedString.Split(seperator, System.StringSplitOptions.RemoveEmptyEntries);
+            if (tokens.Length > 0)
             {
-                if (test[0].CompareTo("quat") == 0)
+                if (tokens[0].CompareTo("quat") == 0)
                 {
                     // A "quat" message with no payload is ignored.
-                    if (test.Length > 1)
+                    if (tokens.Length > 1)
                     {
-                        var boosterFrame = BoosterManager.ParseQuaternion(test[1]);
+                        var boosterFrame = BoosterManager.ParseQuaternion(tokens[1]);
                         BoosterManager.Animation.SetBoosterQuaternionFrame(boosterFrame);
                     }
                 }
-                else if (test[0].CompareTo("SetJointLevel") == 0)
+                else if (tokens[0].CompareTo("SetJointLevel") == 0)
                 {
                     var level = 0;
                     // Needs both a joint name and a level. A level that is not an integer drops
                     // the whole command.
-                    if (test.Length > 2)
+                    if (tokens.Length > 2)
                     {
-                        var name = test[1];
-                        if (int.TryParse(test[2], out level))
+                        var name = tokens[1];
+                        if (int.TryParse(tokens[2], out level))
                         {
                             BoosterManager.SetJointColorLevel(name, level);
                         }
                     }
                 }
-                else if (test[0].CompareTo("ClearJoints") == 0)
+                else if (tokens[0].CompareTo("ClearJoints") == 0)
                 {
                     BoosterManager.ClearJointColorLevels();
                 }
