@@ -4,7 +4,7 @@ public class rightThighBone : MonoBehaviour
 {
     protected BoosterTransformHelper Helper = new BoosterTransformHelper()
     {
-        HelperName = "LeftThigh"
+        HelperName = "RightThigh"
     };
 
     protected Vector3 StartAngles;

@@ -21,8 +21,8 @@ public class upperBackBone : MonoBehaviour
         // This bone shows the "pelvis" level, so SetJointLevel pelvis tints the upper back.
         var level = rootLogic.BoosterManager.GetJointColorLevel("pelvis");
         Helper.SetJointColorLevel(level);
-        var booster = rootLogic.BoosterManager.Animation;
-        Helper.Update(transform, booster.GetUpperChestQuat(), booster.GetChannelQuat(booster.PelvisChannel));
+        var anim = rootLogic.BoosterManager.Animation;
+        Helper.Update(transform, anim.GetUpperChestQuat(), anim.GetChannelQuat(anim.PelvisChannel));
     }
     #endregion
 }
