@@ -117,14 +117,14 @@ namespace Booster
 		/// </summary>
 		public BoosterQuaternionFrame ParseQuaternion(string line)
 		{
-			char[] semiColons = { ':' };
+			char[] colons = { ':' };
 			char[] commas = { ',' };
 
-			string[] skeletons = line.Split(semiColons);
+			string[] joints = line.Split(colons);
 			BoosterQuaternionFrame frame = new BoosterQuaternionFrame();
-			for (int i = 0; i < skeletons.Length; i++)
+			for (int i = 0; i < joints.Length; i++)
 			{
-				string[] items = skeletons[i].Split(commas);
+				string[] items = joints[i].Split(commas);
 				if (items.Length != 4)
 				{
 					continue;
@@ -171,9 +171,6 @@ namespace Booster
 			// Falls back to the working directory when the relative path is not found. If neither
 			// exists, StreamReader throws.
 			StreamReader streamReader = new StreamReader(path);
-
-			char[] semiColons = { ':' };
-			char[] commas = { ',' };
 
 			int total = 0;
 			int count = 0;
