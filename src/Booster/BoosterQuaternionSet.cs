@@ -112,9 +112,7 @@ namespace Booster
 
 			axis = -axis;
 
-			Quaternion unityQ = Quaternion.AngleAxis(angle, axis);
-
-			return unityQ;
+			return Quaternion.AngleAxis(angle, axis);
 		}
 
 		public void NormalizeQuaternion(ref Quaternion q)
@@ -272,8 +270,7 @@ namespace Booster
 		/// </summary>
 		protected Quaternion DifferenceBetweenQuaternions(Quaternion q0, Quaternion q1)
 		{
-			Quaternion unity = Quaternion.Inverse(q0);
-			return q1 * unity;
+			return q1 * Quaternion.Inverse(q0);
 		}
 	}
 }
