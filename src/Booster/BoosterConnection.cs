@@ -208,13 +208,11 @@ namespace Booster
                 return false;
             }
 
-            {
-                message = ClientMessages[0];
-                ClientMessages.RemoveAt(0);
-                MessageCounter++;
-                SetConnectionText("Reading Message " + MessageCounter);
-                return true;
-            }
+            message = ClientMessages[0];
+            ClientMessages.RemoveAt(0);
+            MessageCounter++;
+            SetConnectionText("Reading Message " + MessageCounter);
+            return true;
         }
 
         // Utilities
